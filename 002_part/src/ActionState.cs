@@ -1,0 +1,11 @@
+public enum ActionState
+{
+    Idle,
+    Attack,
+    Defence,
+    Skill,
+    Delay,
+    Die,
+    Sturend,
+    Casting,
+}

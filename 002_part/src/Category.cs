@@ -1,0 +1,7 @@
+public enum Category
+{
+    weapon,
+    shield,
+    Body,
+    Consumable,
+}

@@ -1,0 +1,9 @@
+public enum InventoryState
+{
+    Weapon,
+    Shield,
+    Potion,
+    Special,
+    Armor
+    
+}

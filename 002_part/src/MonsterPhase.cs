@@ -1,0 +1,8 @@
+public enum MonsterPhase
+{
+    Phase1,
+    Phase2,
+    Phase3,
+    Phase4,
+    Phase5
+}

@@ -1,0 +1,8 @@
+using Parse;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class ParseSystem : MonoBehaviour
+{   
+    
+}

@@ -1,0 +1,5 @@
+public enum PayKind
+{
+    Gold,
+    Ruby
+}

@@ -1,0 +1,7 @@
+public enum ShopState
+{
+    Potion,
+    Card,
+    Ruby,
+    Ads
+}

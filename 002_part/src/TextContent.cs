@@ -1,0 +1,6 @@
+[System.Serializable]
+public class TextContent
+{
+    public string Key;
+    public string Content;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TimeChecker : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+}

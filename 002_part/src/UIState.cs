@@ -1,0 +1,9 @@
+public enum UIState
+{
+    Idle,
+    HeroInfo,
+    Inventory,
+    BlackSmith, 
+    Shop, 
+    
+}
