@@ -1,4 +1,3 @@
-using Assets.Script.manager;
 using System;
 using System.Collections;
 using System.Collections.Generic;
