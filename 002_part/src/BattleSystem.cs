@@ -124,9 +124,9 @@ public class BattleSystem : MonoBehaviour
         int whatiNeed = GetList.Count;
         int nowCount = RootShowParent.transform.childCount;
 
-        // Resizes the slot list to match the loot count. Extra slots are made or the first ones
+        // Resizes the slot list to match the loot count. Extra slots are made or the last ones
         // destroyed. Destroy is deferred until the end of the frame, so those children still count
-        // below.
+        // below, behind the ones that stay.
         int gap = whatiNeed - nowCount;
 
         if (gap >= 0)
@@ -140,14 +140,13 @@ public class BattleSystem : MonoBehaviour
         {
             for (int i = 0; i < -gap; i++)
             {
-                Destroy(RootShowParent.transform.GetChild(0).gameObject);
+                Destroy(RootShowParent.transform.GetChild(nowCount - 1 - i).gameObject);
             }
         }
 
         Slots.Clear();
 
-        // Reads the first whatiNeed children, which are only valid when nothing was destroyed this
-        // frame. When slots were removed, the objects picked here include ones about to vanish.
+        // Reads the first whatiNeed children, the ones that stay.
         for (int i = 0; i < whatiNeed; i++)
         {
             Slots.Add(RootShowParent.transform.GetChild(i).gameObject);
@@ -242,9 +241,7 @@ public class BattleSystem : MonoBehaviour
             (gameObject.GetComponent<UserManager>().P_info.Hand.GraphicKey);
 
         int whatiNeed = GetList.Count;
-        // Counts the children of the win panel's slot root but resizes the lose panel's root. The
-        // two roots have to hold the same number of slots for the gap to come out right.
-        int nowCount = RootShowParent.transform.childCount;
+        int nowCount = RootShowParent_1.transform.childCount;
 
         int gap = whatiNeed - nowCount;
 
@@ -259,7 +256,7 @@ public class BattleSystem : MonoBehaviour
         {
             for (int i = 0; i < -gap; i++)
             {
-                Destroy(RootShowParent_1.transform.GetChild(0).gameObject);
+                Destroy(RootShowParent_1.transform.GetChild(nowCount - 1 - i).gameObject);
             }
         }
 

@@ -39,8 +39,8 @@ public class LoginSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// The button stays hidden after the check starts, so the result handler has to bring it back
-    /// or the player cannot try again.
+    /// The button is hidden while the check runs; the taken-name result brings it back so the
+    /// player can try another name.
     /// </summary>
     public void OnClickNicNameInput()
     {

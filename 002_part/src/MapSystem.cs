@@ -123,17 +123,16 @@ public class MapSystem : MonoBehaviour
     {
         string monsterKey = GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_10;
         List<Rooting> strl = GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(monsterKey);
-        // Enumerable.Concat returns a new sequence and strl is left unchanged, so the list holds
-        // only Monster_10's loot.
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_9));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_8));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_7));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_6));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_5));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_4));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_3));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_2));
-        strl.Concat(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_1));
+        // The loot of Monster_9 down to Monster_1 is added after Monster_10's.
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_9));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_8));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_7));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_6));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_5));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_4));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_3));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_2));
+        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_1));
 
         int rootingDataCount = strl.Count;
         int lastCount = RootShowParent.transform.childCount;

@@ -31,6 +31,7 @@ public class MonsterUnit : BattleUnit {
             MaxCp=this.MaxCp,
             AttackDamage=this.AttackDamage,
             DefenceRate=this.DefenceRate,
+            ArmorRate=this.ArmorRate,
             CriticalDamage=this.CriticalDamage,
             CriticalRate=this.CriticalRate,
             AttackSpeed=this.AttackSpeed,

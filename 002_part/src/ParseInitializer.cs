@@ -83,6 +83,7 @@ public class ParseInitializer : MonoBehaviour
         {
 			Debug.Log("같은게 있으니 다시 입력해라");
             GameObject.Find("System").gameObject.GetComponent<LoginSystem>().ShowText_GuideInput("중복되는 닉네임이 있으니 다른 것으로 다시 입력해주세요.");
+            GameObject.Find("System").gameObject.GetComponent<LoginSystem>().InputButton.SetActive(true);
         }
         else if(NowStatus == "AlreadyHaveAccount")
         {
@@ -469,6 +470,10 @@ public class ParseInitializer : MonoBehaviour
             parseTemp["Armor"] = JsonUtility.ToJson(GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info.Armor);
             parseTemp["Hand"] = JsonUtility.ToJson(GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info.Hand);
             parseTemp["Shoes"] = JsonUtility.ToJson(GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info.Shoes);
+            if (!parseTemp.ContainsKey("PVPScore"))
+            {
+                parseTemp["PVPScore"] = 0;
+            }
 
 
             parseTemp.SaveAsync();

@@ -27,8 +27,8 @@ public class RankingSystem : MonoBehaviour
     public void SetPVPRankUI(List<ParseObject> RankingList, int Myranking, ParseObject MyData_)
     {
         PVPranking = RankingList;
-        Myranking++;
         MyPVPrank = Myranking + 1;
+        Myranking++;
 
         MyData = MyData_;
     }
@@ -37,8 +37,8 @@ public class RankingSystem : MonoBehaviour
     public void SetPVPRankUI_PVPonly(List<ParseObject> RankingList, int Myranking, ParseObject MyData_)
     {
         PVPranking = RankingList;
-        Myranking++;
         MyPVPrank = Myranking + 1;
+        Myranking++;
 
         MyData = MyData_;
 

@@ -64,6 +64,13 @@ namespace UnityEngine
             SystemInfo.id = null;
         }
 
+        /// <summary>The object's path in the hierarchy, without making up any parent.</summary>
+        public static string PathOf(GameObject go)
+        {
+            Transform parent = go.transform.parentTransform;
+            return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;
+        }
+
         public static void RegisterScene(string sceneName, Action build)
         {
             scenes[sceneName] = build;
@@ -127,7 +134,7 @@ namespace UnityEngine
                 LoadScene();
             }
             // Lets the Parse continuations on the thread pool land while the game polls for them.
-            Thread.Yield();
+            Thread.Sleep(1);
         }
 
         static bool Runs(MonoBehaviour b)

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class EarthSnake : MonsterAI
+public class EarthSnakeAI : MonsterAI
 {
     public int AttackNum;
 
