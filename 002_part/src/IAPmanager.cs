@@ -9,8 +9,8 @@ public class IAPmanager : MonoBehaviour,IStoreListener
     // when defining the Product Identifiers on the store.
 
     //중계인
-    private static IStoreController m_StoreController;          // The Unity Purchasing system.
-    private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+    private IStoreController m_StoreController;          // The Unity Purchasing system.
+    private IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
 
     public static string PRODUCT_Ruby_1100 = "ruby_1100";
     public static string PRODUCT_Ruby_5500 = "ruby_5500";

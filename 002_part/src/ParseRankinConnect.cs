@@ -29,7 +29,7 @@ public class ParseRankinConnect : MonoBehaviour
     public IEnumerator PushUserData() {
         bool IsLoading = false;
         ParseQuery<ParseObject> query = ParseObject.GetQuery("LRHeroRank")
-                .WhereEqualTo("DeviceID",gameObject.GetComponent<UserManager>().P_info.DeviceID);
+                .WhereEqualTo("DeviceID",SystemInfo.deviceUniqueIdentifier);
         ParseObject parseobj = new ParseObject(string.Empty);
         query.FirstAsync().ContinueWith(t => {
             parseobj = t.Result;
