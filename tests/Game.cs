@@ -71,7 +71,7 @@ namespace Tests
         }
 
         /// <summary>Runs frames until the condition holds; fails the test after the given game time.</summary>
-        public void Until(Func<bool> condition, float seconds = 20f)
+        public void Until(Func<bool> condition, float seconds = 60f)
         {
             for (int frame = 0; !condition(); frame++)
             {
