@@ -29,6 +29,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
         static List<Component> building;
         static string pendingScene;
         static double time;
@@ -133,6 +134,7 @@ namespace UnityEngine
             {
                 LoadScene();
             }
+            behaviours.RemoveAll(b => b.destroyed);
             // Lets the Parse continuations on the thread pool land while the game polls for them.
             Thread.Sleep(1);
         }
@@ -190,18 +192,21 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The method of that name on the most derived class that has one, looked up once per type.</summary>
         internal static MethodInfo FindMethod(Type type, string methodName)
         {
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            var key = new KeyValuePair<Type, string>(type, methodName);
+            MethodInfo method;
+            if (!methods.TryGetValue(key, out method))
             {
-                MethodInfo method = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == methodName);
-                if (method != null)
+                for (Type t = type; method == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    return method;
+                    method = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .FirstOrDefault(m => m.Name == methodName);
                 }
+                methods[key] = method;
             }
-            return null;
+            return method;
         }
 
         static void Send(MonoBehaviour b, string message)
@@ -317,7 +322,6 @@ namespace UnityEngine
                 }
             }
             obj.destroyed = true;
-            behaviours.RemoveAll(b => b.destroyed);
         }
 
         internal static GameObject Blank(string blankName, Transform parent)

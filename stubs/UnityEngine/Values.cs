@@ -248,24 +248,30 @@ namespace UnityEngine
             return Load<Object>(path);
         }
 
+        static readonly Dictionary<string, string[]> listings = new Dictionary<string, string[]>();
+
+        /// <summary>A folder's files ordered by name, read from disk once: the folder does not change while the game runs.</summary>
+        static string[] Files(string folder)
+        {
+            string[] files;
+            if (!listings.TryGetValue(folder, out files))
+            {
+                files = Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal).ToArray() : new string[0];
+                listings[folder] = files;
+            }
+            return files;
+        }
+
         public static T Load<T>(string path) where T : Object
         {
             string full = Path.Combine(Root, path);
-            string folder = Path.GetDirectoryName(full);
-            string file = Directory.Exists(folder)
-                ? Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full))
-                : null;
+            string file = Files(Path.GetDirectoryName(full)).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full));
             return file == null ? null : (T)Asset(file, typeof(T));
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string folder = Path.Combine(Root, path);
-            if (!Directory.Exists(folder))
-            {
-                return new T[0];
-            }
-            return Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal).Select(f => (T)Asset(f, typeof(T))).ToArray();
+            return Files(Path.Combine(Root, path)).Select(f => (T)Asset(f, typeof(T))).ToArray();
         }
 
         static Object Asset(string file, Type type)
