@@ -215,12 +215,17 @@ namespace Tests
             game.Hero.Weapon.UpgradeNum = 20;
             int before = game.Hero.Gem;
             game.Do("Lobby_UpgradeSystem.OnClickUpgrade_Weapon");
+            Assert.Equal(new[] { 20, before }, new[] { game.Hero.Weapon.UpgradeNum, game.Hero.Gem });
+            screen = game.Screen();
+            Assert.Contains("Top_Gang_W: +20", screen);
+            Assert.Contains("W_Gem: " + before + "/21", screen);
+            Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
+
             game.Hero.Weapon.UpgradeNum = 0;
             game.Hero.Gem = 0;
             game.Do("Lobby_UpgradeSystem.OnClickUpgrade_Weapon");
             Assert.Equal(0, game.Hero.Weapon.UpgradeNum);
             Assert.Equal(0, game.Hero.Gem);
-            Assert.True(before > 0);
         }
 
         [Fact]
