@@ -113,9 +113,18 @@ namespace Tests
             Assert.Equal("Broken_WoodSword", JObject.Parse((string)alice["Weapon"])["Key"]);
             Assert.NotNull(alice["Stat"]);
 
+            game.Do("Lobby_UISystem.GoPvP");
+            var screen = game.Screen();
+            Assert.Contains("RankScore0: 0점", screen);
+            Assert.Contains("RankLv0: Lv.0", screen);
+            Assert.Contains("RankLv1: Lv.3", screen);
+            Assert.Contains("MyLv_PVPonly: Lv.0", screen);
+            Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
+            game.Do("PVPSystem.BackToLobby");
+
             game.Do("Lobby_UISystem.ShowRanking");
             game.Do("RankingSystem.ShowPVPrank");
-            var screen = game.Screen();
+            screen = game.Screen();
             Assert.Contains("MyRanking: 1위 ", screen);
             Assert.Contains("MyName: Alice", screen);
             Assert.Contains("MyScore: 0점", screen);

@@ -308,8 +308,8 @@ public class Lobby_UISystem : MonoBehaviour {
         imageLoader = GameObject.Find("Loader").GetComponent<ImageLoader>();
        
 
-        // On entering the lobby the user is saved first, then both the level and PvP rankings are
-        // requested, so the ranking panels have data before they are opened.
+        // On entering the lobby the save of the user and both the level and PvP rankings start
+        // together, so the rankings may read the user's record as sign-up wrote it.
         GameObject.Find("ParseInitializeBehaviour").gameObject.GetComponent<ParseInitializer>().SaveUserMthod();
         GameObject.Find("ParseInitializeBehaviour").gameObject.GetComponent<ParseInitializer>().GetLVRanking();
         GameObject.Find("ParseInitializeBehaviour").gameObject.GetComponent<ParseInitializer>().GetPVPrankging();

@@ -209,6 +209,8 @@ public class ParseInitializer : MonoBehaviour
                 Account["Name"] = NickName;
                 Account["DeviceID"] = SystemInfo.deviceUniqueIdentifier;
 				Account["IsBanned"] = false;
+				Account["Lv"] = 0;
+				Account["PVPScore"] = 0;
 
 				Account.SaveAsync().ContinueWith( t =>
 					{
