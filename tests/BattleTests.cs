@@ -115,7 +115,10 @@ namespace Tests
             game.Script<HeroManager>().Unit.NowHp = 1;
 
             game.Until(() => battle.LosePanel.activeSelf, 60f);
+            int hp = game.Script<HeroManager>().Unit.NowHp;
+            game.Wait(8f);
 
+            Assert.Equal(hp, game.Script<HeroManager>().Unit.NowHp);
             Assert.Equal(1114UL, game.Hero.Money);
             Assert.Contains("LosePanel/GoldTxt_1: 120", game.Screen());
             game.Do("BattleSystem.ReChallengeNowStage");

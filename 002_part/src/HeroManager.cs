@@ -263,6 +263,9 @@ public class HeroManager : MonoBehaviour {
     /// <param name="Damage">입을 피해량</param>
     /// <param name="isCritical">치명타 여부</param>
 	public void SufferMeeleDamage(int Damage, bool isCritical) {
+        // A dead hero takes no more hits, so the battle is lost only once.
+        if(State == ActionState.Die)
+            return;
         int DamageTemp = Damage;
 
         //데미지 감소 수치를 적용시킨 데미지를 줍니다.(방어력에 의한 데미지 감소)
@@ -314,6 +317,9 @@ public class HeroManager : MonoBehaviour {
     /// Data is saved before the battle ends so the result is stored before the scene moves on.
     /// </summary>
     void Die() {
+        // The hero's own coroutines stop, so none puts the dead hero back to Idle.
+        StopAllCoroutines();
+        State = ActionState.Die;
         gameObject.GetComponent<UserManager>().Save_Data();
         if(gameObject.GetComponent<BattleSystem>() != null) {
             gameObject.GetComponent<BattleSystem>().EndBattle(false);
