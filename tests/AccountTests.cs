@@ -121,6 +121,7 @@ namespace Tests
             Assert.Contains("MyLv_PVPonly: Lv.0", screen);
             Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
             game.Do("PVPSystem.BackToLobby");
+            game.Until(() => game.Script<RankingSystem>().PVPranking.Count > 0);
 
             game.Do("Lobby_UISystem.ShowRanking");
             game.Do("RankingSystem.ShowPVPrank");
