@@ -116,6 +116,8 @@ namespace Tests
 
             game.Until(() => battle.LosePanel.activeSelf, 60f);
             int hp = game.Script<HeroManager>().Unit.NowHp;
+            // A stun, as the earth snake gives every sixth attack, lands on the dead hero.
+            game.Script<BuffSystem>().GiveBuff(game.Script<HeroManager>().BuffList, "Sturned", 2);
             game.Wait(8f);
 
             Assert.Equal(hp, game.Script<HeroManager>().Unit.NowHp);

@@ -129,7 +129,9 @@ public class BuffSystem : MonoBehaviour
                 hero.Unit.DefenceDleay = whatToChange;
                 break;
             case "Sturned":
-                hero.State = ActionState.Sturend;
+                // A dead hero stays dead, so a stun can't let the lost battle be lost again.
+                if (hero.State != ActionState.Die)
+                    hero.State = ActionState.Sturend;
                 break;
             case "Invincible":
                 hero.isInvincible = true;
@@ -173,7 +175,8 @@ public class BuffSystem : MonoBehaviour
                 heroMgr.Unit.DefenceDleay = Damage;
                 break;
             case "Sturned":
-                heroMgr.State = ActionState.Idle;
+                if (heroMgr.State != ActionState.Die)
+                    heroMgr.State = ActionState.Idle;
                 break;
             case "Invincible":
                 heroMgr.isInvincible = false;
