@@ -168,6 +168,9 @@ namespace Tests
         {
             var game = new Game().InLobby("a", "Alice");
             game.Hero.Gem = 7;
+            game.Do("CloudSystem.CloudLoad");
+            Assert.Equal(7, game.Hero.Gem);
+            Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
             game.Do("CloudSystem.CloudSave");
             game.Until(() => game.Rows("LRHeroCloud").Count == 1);
             game.Hero.Gem = 9;
@@ -203,7 +206,13 @@ namespace Tests
         [Fact]
         public void PushUserDataUpdatesTheRankRecordsBattlePoint()
         {
-            var game = new Game().InLobby("a", "Alice");
+            var game = new Game().InLobby("b", "Bob");
+            game.Hero.BattlePoint = 5;
+            game.Do("ParseRankinConnect.PushUserData");
+            game.Until(() => game.Rows("LRHeroRank").Count == 1);
+            Assert.Equal(SystemInfo.deviceUniqueIdentifier, (string)game.Rows("LRHeroRank")[0]["DeviceID"]);
+
+            game.InLobby("a", "Alice");
             string device = SystemInfo.deviceUniqueIdentifier;
             game.EditRows("LRHeroRank", rows => rows.Add(new JObject { ["objectId"] = "rank1", ["Name"] = "Alice", ["DeviceID"] = device, ["BattlePoint"] = 3 }));
             game.Hero.BattlePoint = 12;
@@ -211,7 +220,8 @@ namespace Tests
             game.Do("ParseRankinConnect.PushUserData");
             game.Do("ParseRankinConnect.GetHighestRank");
 
-            game.Until(() => (int)game.Rows("LRHeroRank")[0]["BattlePoint"] == 12);
+            game.Until(() => (int)game.Rows("LRHeroRank")[1]["BattlePoint"] == 12);
+            Assert.Equal(2, game.Rows("LRHeroRank").Count);
             Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
         }
     }

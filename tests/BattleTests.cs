@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -181,6 +182,33 @@ namespace Tests
         }
 
         [Fact]
+        public void AMonstersBuffIsUndoneOnThatMonsterAlone()
+        {
+            Game game = InBattle();
+            BattleSystem battle = game.Script<BattleSystem>();
+            BuffSystem buffs = game.Script<BuffSystem>();
+            game.Script<HeroManager>().Unit.NowHp = 100000;
+            game.Until(() => battle.monsterAI != null);
+            MonsterAI first = battle.monsterAI;
+
+            buffs.GiveBuff(first.BuffList, "Toxin", 1);
+            game.Until(() => first.BuffList.Count == 0, 4f);
+            int poisoned = first.Unit.NowHp;
+            Assert.Equal(first.Unit.MaxHp - (int)(first.Unit.MaxHp * 0.02f), poisoned);
+            game.Wait(4f);
+            Assert.Equal(poisoned, first.Unit.NowHp);
+
+            buffs.GiveBuff(first.BuffList, "AtkSpeedDown", 1);
+            game.Until(() => first.BuffList.Count == 0, 4f);
+            first.SufferMagicDamage(first.Unit.NowHp);
+            game.Until(() => battle.monsterAI != null && battle.monsterAI != first);
+            MonsterAI second = battle.monsterAI;
+            float speed = second.Unit.AttackSpeed;
+            game.Wait(4f);
+            Assert.Equal(speed, second.Unit.AttackSpeed);
+        }
+
+        [Fact]
         public void BlockingCutsTheHitAndPotionsHealUpToTheMaximum()
         {
             Game game = InBattle();
@@ -202,6 +230,13 @@ namespace Tests
             Assert.True(hero.Unit.NowHp <= hero.Unit.MaxHp);
             Assert.Null(game.Hero.Potion.Key);
             Assert.Empty(game.Hero.Inventory);
+
+            // Poison, magic damage, kills too, and only once.
+            game.Hero.Money = 1000;
+            hero.SufferMagicDamage(hero.Unit.NowHp);
+            hero.SufferMagicDamage(hero.Unit.MaxHp);
+            Assert.True(game.Script<BattleSystem>().LosePanel.activeSelf);
+            Assert.Equal(900UL, game.Hero.Money);
         }
 
         [Fact]
@@ -228,6 +263,32 @@ namespace Tests
 
             Assert.Equal("LobbyFenrizo", game.Scene);
             game.Until(() => game.Rows("LRHeroUserBattleData").Select(r => (int)r["PVPScore"]).SequenceEqual(new[] { -1, 1 }));
+        }
+
+        [Fact]
+        public void ALonePlayerFightsTheMirrorAndKeepsNameAndScore()
+        {
+            Game game = new Game().InLobby("a", "Alice");
+            game.Do("Lobby_UISystem.GoPvP");
+            game.Do("PVPSystem.Connect");
+            PVPSystem pvp = game.Script<PVPSystem>();
+            game.Until(() => pvp.monsterAI != null);
+            game.Wait(0.1f);
+            Assert.Contains("MonsterName: Lv0 거울의 적", game.Screen());
+            Assert.Equal("Alice", game.Hero.Name);
+
+            pvp.monsterAI.Unit.NowHp = 1;
+            for (int i = 0; i < 40 && game.Scene == "PVP"; i++)
+            {
+                Player.Commands.Click("HeroManager.OnClickAttack", null);
+                game.Wait(0.25f);
+            }
+
+            Assert.Equal("LobbyFenrizo", game.Scene);
+            Assert.Equal("Alice", game.Hero.Name);
+            Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
+            JObject alice = Assert.Single(game.Rows("LRHeroUserBattleData"));
+            Assert.Equal(0, (int)alice["PVPScore"]);
         }
     }
 }

@@ -29,6 +29,9 @@ namespace Tests
                 Assert.Contains(names, n => n.StartsWith("System.Linq,"));
                 Assert.Equal(names.Count, names.Distinct().Count());
             }
+
+            IEnumerable<System.Reflection.Assembly> kept = AssemblyLister.Lister.AllAssemblies;
+            Assert.Equal(kept.Count(), kept.Count());
         }
 
         [Fact]

@@ -43,8 +43,13 @@ namespace Tests
             game.Do("TutorialSystem.OnClickDefence");
             game.Until(() => tutorial.DaehwaNum == 5);
             game.Do("TutorialSystem.OnClickDUI");
-            game.Do("TutorialSystem.OnClikcAttack");
+            for (int i = 0; i < 3; i++)
+            {
+                Player.Commands.Click("TutorialSystem.OnClikcAttack", null);
+            }
             game.Until(() => tutorial.DaehwaNum == 7);
+            game.Wait(2f);
+            Assert.Equal(7, tutorial.DaehwaNum);
             game.Do("TutorialSystem.OnClickDUI");
             game.Do("TutorialSystem.OnClickDUI");
 
@@ -111,6 +116,15 @@ namespace Tests
             game.Do("Lobby_InventorySystem.SellThisItem");
             Assert.Equal(300UL, game.Hero.Money);
             Assert.DoesNotContain(game.Hero.Inventory, i => i.Key == "Iron_Shield");
+
+            // Three weapons, then the armor tab's one item: the slot shown is the one that stays.
+            Give(game, "Iron_Sword", "Iron_Sword");
+            game.Do("Lobby_UISystem.ClickInvenTap Weapon");
+            Assert.Equal(3, inventory.SlotParent.transform.childCount);
+            Player.Commands.Click("Lobby_UISystem.ClickInvenTap", "Armor");
+            game.Wait(1f / 60);
+            Assert.Equal(1, inventory.SlotParent.transform.childCount);
+            Assert.True(inventory.Slots.Single() != null);
         }
 
         [Fact]
@@ -129,6 +143,9 @@ namespace Tests
             Item reward = Assert.Single(game.Hero.Inventory);
             Assert.Contains(reward.Key, new[] { "Iron_Sword", "Iron_Shield" });
             Assert.Contains("PopUpItemSlot/Name: " + reward.Name, game.Screen());
+
+            game.On("a", "LobbyLhamed");
+            Assert.Equal(reward.Key, Assert.Single(game.Hero.Inventory).Key);
         }
 
         [Fact]

@@ -16,10 +16,11 @@ namespace AssemblyLister
             {
                 // One set is shared across every root assembly, so an assembly reachable from
                 // several roots is yielded once; the set lives per enumeration, so enumerating the
-                // property twice lists everything again.
+                // property, or a sequence kept from it, twice lists everything again.
                 var seen = new HashSet<string>();
-                return AppDomain.CurrentDomain.GetAssemblies()
-                    .SelectMany(asm => DeepWalkReferences(asm, seen));
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies()
+                    .SelectMany(asm => DeepWalkReferences(asm, seen)))
+                    yield return assembly;
             }
         }
 

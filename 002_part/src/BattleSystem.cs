@@ -249,7 +249,7 @@ public class BattleSystem : MonoBehaviour
         {
             for (int i = 0; i < gap; i++)
             {
-                var temp = Instantiate(SlotPrefab, RootShowParent_1.transform);
+                var temp = Instantiate(SlotPrefab_1, RootShowParent_1.transform);
             }
         }
         else

@@ -196,8 +196,8 @@ public class BuffSystem : MonoBehaviour
     private void MobBuffEffect(Buff buff)
     {
         string ServeContent = buff.Content;
-        // Mob effects act on the monster that BattleSystem currently holds. A buff that ends after
-        // a new summon is undone on the new monster.
+        // Mob effects act on the monster that BattleSystem currently holds, and are undone on that
+        // same monster.
         MonsterAI mob = gameObject.GetComponent<BattleSystem>().monsterAI;
         float whatToChange=0;
 
@@ -236,23 +236,22 @@ public class BuffSystem : MonoBehaviour
                 break;
         }
 
-        StartCoroutine(MobBuffEffectOff(buff));
+        StartCoroutine(MobBuffEffectOff(buff, mob));
     }
 
-    private IEnumerator MobBuffEffectOff(Buff buff)
+    private IEnumerator MobBuffEffectOff(Buff buff, MonsterAI heroMgr)
     {
         yield return new WaitForSeconds(3.5f);
+        // A monster that died in the meantime has nothing left to undo.
+        if (heroMgr == null)
+            yield break;
         string buffContent = buff.Content;
-        MonsterAI heroMgr = gameObject.GetComponent<BattleSystem>().monsterAI;
         float Damage;
 
         switch (buffContent)
         {
+            // Damage already dealt stays; there is nothing to revert.
             case "Damage":
-                // The mob's "Damage" off-step deals MaxHp / rate as a further hit. With MaxHp 200
-                // and rate 0.05 that is 4000, unlike the hero's off-step, which does nothing.
-                Damage = heroMgr.Unit.MaxHp / buff.ChanageRate;
-                heroMgr.SufferMagicDamage((int)Damage);
                 break;
             case "Atk":
                 Damage = heroMgr.Unit.AttackDamage / buff.ChanageRate;

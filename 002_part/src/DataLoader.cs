@@ -60,7 +60,6 @@ public class DataLoader : MonoBehaviour {
         LoadUpgradeDataList();
         LoadMonsterDataList();
         LoadRootingDataList();
-        LoadUpgradeDataList();
         LoadDialogueDataList();
         LoadCardContentDataList();
 

@@ -13,16 +13,15 @@ public class DialogueSystem : MonoBehaviour {
 
     public void ShowDialogue(string MonsterKey, string Action)
     {
-        // Stopping by name cancels a pending hide, so a new line always stays up the full 2.5
-        // seconds.
-        StopCoroutine("ShutDownDialogue");
-
         List<Dialogue> DialList = GameObject.Find("Loader").GetComponent<DataLoader>().GetDialogueData(MonsterKey, Action);
         Debug.Log("dial" + DialList.Count);
         // With no lines for this monster and action, any bubble already showing stays until its
-        // earlier timer, which was just stopped.
+        // earlier timer.
         if (DialList.Count > 0)
         {
+            // Stopping by name cancels a pending hide, so a new line always stays up the full 2.5
+            // seconds.
+            StopCoroutine("ShutDownDialogue");
             DialogueUI.SetActive(true);
             int num = Random.Range(0, DialList.Count);
             Debug.Log("well dial");

@@ -60,8 +60,8 @@ public class GiftSystem : MonoBehaviour
             for (int i = 0; i < -dCount; i++)
             {
                 // Destroy is deferred to end of frame, so the children are still counted and
-                // readable during this frame.
-                Destroy(SlotParent.transform.GetChild(0).gameObject);
+                // readable during this frame; the surplus is taken from the end.
+                Destroy(SlotParent.transform.GetChild(ChildCount - 1 - i).gameObject);
             }
         }
 

@@ -154,10 +154,10 @@ public class HeroManager : MonoBehaviour {
         int DamageTemp = Unit.AttackDamage;
 
         //0~1 사이의 float형 난수를 받아 치명타율 이하의 난수가 나왔다면 치명타를 발생시키고 데미지를 전환합니다.
-        float CriticalRandomFloat = Random.Range(0.000f, 1.001f);
+        float CriticalRandomFloat = Random.Range(0.000f, 1f);
         bool isCritical = false;
-        // The roll spans 0 to 1.001, so a CriticalRate of 1 still misses on a small share of
-        // rolls. Example: 50 damage times CriticalDamage 1.5 rounds to 75.
+        // The roll spans 0 to 1, so a CriticalRate of 1 always hits. Example: 50 damage times
+        // CriticalDamage 1.5 rounds to 75.
         if(CriticalRandomFloat <= Unit.CriticalRate) {
             DamageTemp = Mathf.RoundToInt(DamageTemp * Unit.CriticalDamage);
             isCritical = true;
@@ -335,11 +335,15 @@ public class HeroManager : MonoBehaviour {
     /// </summary>
     /// <param name="Damage"></param>
 	public void SufferMagicDamage(int Damage) {
+        // A dead hero takes no more hits, so the battle is lost only once.
+        if(State == ActionState.Die)
+            return;
 
         int DamageTemp = Damage;
 
-        // Magic ignores armor, blocking and the death check, so HP can drop to zero or below here
-        // without calling Die.
+        // Magic ignores armor and blocking, but a fatal hit still ends the battle.
+        if(Unit.NowHp <= DamageTemp)
+            Die();
         Unit.NowHp -= DamageTemp;
         gameObject.GetComponent<EffectSystem>().ShowDamage(DamageTemp, CharacterObject.transform.position);
 

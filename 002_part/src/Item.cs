@@ -32,6 +32,7 @@ public class Item
         this.AtkDamPlus = Mathf.RoundToInt((this.AtkDamPlus * bonus));
         this.DefRatePlus = (this.DefRatePlus * bonus);
         this.MaxHpPlus = Mathf.RoundToInt((this.MaxHpPlus * bonus));
+        this.MaxCpPlus = Mathf.RoundToInt((this.MaxCpPlus * bonus));
         this.CriDamPlus = (Mathf.Round(this.CriDamPlus * bonus * 100) / 100);
         this.CriRatePlus = (Mathf.Round(this.CriRatePlus * bonus * 100) / 100);
         this.AtkSpeedPlus = (Mathf.Round(this.AtkSpeedPlus * bonus * 100) / 100);
@@ -173,55 +174,55 @@ public class Item
         {
             if (itemComparing.CriDamPlus - this.CriDamPlus < 0)
             {
-                temp = temp + "\n추가 치명타 피해 : " + this.CriDamPlus * 100 + "%<color=#008000ff> (" + -(itemComparing.CriDamPlus - this.CriDamPlus) + ") </color>";
+                temp = temp + "\n추가 치명타 피해 : " + this.CriDamPlus * 100 + "%<color=#008000ff> (" + -(itemComparing.CriDamPlus - this.CriDamPlus) * 100 + ") </color>";
             }
             else
             {
-                temp = temp + "\n추가 치명타 피해 : " + this.CriDamPlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.CriDamPlus - this.CriDamPlus) + ") </color>";
+                temp = temp + "\n추가 치명타 피해 : " + this.CriDamPlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.CriDamPlus - this.CriDamPlus) * 100 + ") </color>";
             }
         }
         if (this.CriRatePlus != 0)
         {
             if (itemComparing.CriRatePlus - this.CriRatePlus < 0)
             {
-                temp = temp + "\n추가 치명타 발생 : " + this.CriRatePlus * 100 + "%<color=#008000ff> (" + -(itemComparing.CriRatePlus - this.CriRatePlus) + ") </color>";
+                temp = temp + "\n추가 치명타 발생 : " + this.CriRatePlus * 100 + "%<color=#008000ff> (" + -(itemComparing.CriRatePlus - this.CriRatePlus) * 100 + ") </color>";
             }
             else
             {
-                temp = temp + "\n추가 치명타 발생 : " + this.CriRatePlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.CriRatePlus - this.CriRatePlus) + ") </color>";
+                temp = temp + "\n추가 치명타 발생 : " + this.CriRatePlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.CriRatePlus - this.CriRatePlus) * 100 + ") </color>";
             }
         }
         if (this.AtkSpeedPlus != 0)
         {
             if (itemComparing.AtkSpeedPlus - this.AtkSpeedPlus < 0)
             {
-                temp = temp + "\n추가 공격속도 : " + this.AtkSpeedPlus * 100 + "%<color=#008000ff> (" + -(itemComparing.AtkSpeedPlus - this.AtkSpeedPlus) + ") </color>";
+                temp = temp + "\n추가 공격속도 : " + this.AtkSpeedPlus * 100 + "%<color=#008000ff> (" + -(itemComparing.AtkSpeedPlus - this.AtkSpeedPlus) * 100 + ") </color>";
             }
             else
             {
-                temp = temp + "\n추가 공격속도 : " + this.AtkSpeedPlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.AtkSpeedPlus - this.AtkSpeedPlus) + ") </color>";
+                temp = temp + "\n추가 공격속도 : " + this.AtkSpeedPlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.AtkSpeedPlus - this.AtkSpeedPlus) * 100 + ") </color>";
             }
         }
         if (this.DefDelayPlus != 0)
         {
             if (itemComparing.DefDelayPlus - this.DefDelayPlus < 0)
             {
-                temp = temp + "\n추가 방어속도 : " + this.DefDelayPlus * 100 + "%<color=#008000ff> (" + -(itemComparing.DefDelayPlus - this.DefDelayPlus) + ") </color>";
+                temp = temp + "\n추가 방어속도 : " + this.DefDelayPlus * 100 + "%<color=#008000ff> (" + -(itemComparing.DefDelayPlus - this.DefDelayPlus) * 100 + ") </color>";
             }
             else
             {
-                temp = temp + "\n추가 방어속도 : " + this.DefDelayPlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.DefDelayPlus - this.DefDelayPlus) + ") </color>";
+                temp = temp + "\n추가 방어속도 : " + this.DefDelayPlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.DefDelayPlus - this.DefDelayPlus) * 100 + ") </color>";
             }
         }
         if (this.ArmRatePlus != 0)
         {
             if (itemComparing.ArmRatePlus - this.ArmRatePlus < 0)
             {
-                temp = temp + "\n추가 피해감소 : " + this.ArmRatePlus * 100 + "%<color=#008000ff> (" + -(itemComparing.ArmRatePlus - this.ArmRatePlus) + ") </color>";
+                temp = temp + "\n추가 피해감소 : " + this.ArmRatePlus * 100 + "%<color=#008000ff> (" + -(itemComparing.ArmRatePlus - this.ArmRatePlus) * 100 + ") </color>";
             }
             else
             {
-                temp = temp + "\n추가 피해감소 : " + this.ArmRatePlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.ArmRatePlus - this.ArmRatePlus) + ") </color>";
+                temp = temp + "\n추가 피해감소 : " + this.ArmRatePlus * 100 + "%<color=#ff0000ff> (" + -(itemComparing.ArmRatePlus - this.ArmRatePlus) * 100 + ") </color>";
             }
         }
         return temp;

@@ -50,10 +50,9 @@ public class Lobby_InventorySystem : MonoBehaviour {
         else {
             //지운다.
             for (int i = 0; i < -delta; i++) {
-                // Object.Destroy only runs at the end of the frame, so GetChild(0) returns the
-                // same child on every pass and the surplus is never removed this frame; childCount
-                // stays at its old value until then.
-                GameObject destroyTarget = SlotParent.transform.GetChild(0).gameObject;
+                // Object.Destroy only runs at the end of the frame and childCount stays at its old
+                // value until then, so the surplus is taken from the end, behind the slots that stay.
+                GameObject destroyTarget = SlotParent.transform.GetChild(nowSlots - 1 - i).gameObject;
                 Object.Destroy(destroyTarget);
             }
         }
@@ -61,8 +60,7 @@ public class Lobby_InventorySystem : MonoBehaviour {
         // hold on to no slot reference across calls.
         Slots.Clear();
 
-        // This reads children by index right after Destroy, so while the destroyed objects linger
-        // it can take slots that are about to vanish instead of the ones that survive.
+        // The first desiredSlots children are the ones that stay.
         for (int i = 0; i < desiredSlots; i++) {
             Slots.Add(SlotParent.transform.GetChild(i).gameObject);
         }
@@ -71,12 +69,12 @@ public class Lobby_InventorySystem : MonoBehaviour {
 
         for (int i = 0; i < Slots.Count; i++) {
             // Listeners are cleared first because slots are reused between syncs; without this one
-            // click would fire OnClickItem once for every sync the slot has been through.
+            // click would select the item once for every sync the slot has been through.
             Slots[i].GetComponent<Button>().onClick.RemoveAllListeners();
             // The loop variable is copied into a local so that each lambda captures its own index,
-            // not the last value of i.
+            // not the last value of i. The slot selects its own inventory item, not a category's.
             int SlotIndex = i;
-            Slots[i].GetComponent<Button>().onClick.AddListener(() => OnClickItem(SlotIndex));
+            Slots[i].GetComponent<Button>().onClick.AddListener(() => { NowSelectedItem = gameObject.GetComponent<UserManager>().P_info.Inventory[SlotIndex]; ShowNowSelctedItem(); });
             // Slot i shows Inventory[i], so the slot order must match the inventory order.
             ApplySlotWithItemInfo(Slots[i], gameObject.GetComponent<UserManager>().P_info.Inventory[i]);
         }
@@ -106,7 +104,7 @@ public class Lobby_InventorySystem : MonoBehaviour {
         else {
             //지운다.
             for (int i = 0; i < -delta; i++) {
-                GameObject destroyTarget = SlotParent.transform.GetChild(0).gameObject;
+                GameObject destroyTarget = SlotParent.transform.GetChild(nowSlots - 1 - i).gameObject;
                 Object.Destroy(destroyTarget);
             }
         }
@@ -312,7 +310,7 @@ public class Lobby_InventorySystem : MonoBehaviour {
     }
     /// <summary>
     /// The card is removed from the inventory after RandomItem has already added the reward and
-    /// saved. The data saved at that point therefore still holds the card.
+    /// saved, so the data is saved again without the card.
     /// </summary>
     public void OnClickUseItem() {
 
@@ -322,6 +320,7 @@ public class Lobby_InventorySystem : MonoBehaviour {
 
         Panel_Use.SetActive(false);
         gameObject.GetComponent<UserManager>().P_info.Inventory.Remove(NowSelectedItem);
+        gameObject.GetComponent<UserManager>().Save_Data();
         NowSelectedItem = new Item();
         NowItemView.SetActive(false);
 

@@ -108,8 +108,8 @@ public class Lobby_ShopSystem : MonoBehaviour
         {
             gameObject.GetComponent<UserManager>().P_info.Ruby -= 1;
             // Two calls grant two potions, one per GiveItemToHero call.
-            gameObject.GetComponent<UserManager>().GiveItemToHero("Potion_2");
-            gameObject.GetComponent<UserManager>().GiveItemToHero("Potion_2");
+            gameObject.GetComponent<UserManager>().GiveItemToHero("Potion_1");
+            gameObject.GetComponent<UserManager>().GiveItemToHero("Potion_1");
             gameObject.GetComponent<NotifySystem>().ShowMessage("중형 포션 2개를 얻었습니다.");
         }
     }

@@ -206,7 +206,7 @@ public class Lobby_UISystem : MonoBehaviour {
 
     void HeroEquippedItemInfo()
     {
-        if (gameObject.GetComponent<UserManager>().P_info.Weapon != null)
+        if (gameObject.GetComponent<UserManager>().P_info.Weapon != null && !string.IsNullOrEmpty(gameObject.GetComponent<UserManager>().P_info.Weapon.Key))
         {
             Equip_Weapon.transform.Find("Img").gameObject.SetActive(true);
             Equip_Weapon.transform.Find("Name").gameObject.SetActive(true);
@@ -225,7 +225,7 @@ public class Lobby_UISystem : MonoBehaviour {
             Equip_Weapon.transform.Find("Upgrade").gameObject.SetActive(false);
         }
 
-        if (gameObject.GetComponent<UserManager>().P_info.Shield != null)
+        if (gameObject.GetComponent<UserManager>().P_info.Shield != null && !string.IsNullOrEmpty(gameObject.GetComponent<UserManager>().P_info.Shield.Key))
         {
             Equip_Shield.transform.Find("Img").gameObject.SetActive(true);
             Equip_Shield.transform.Find("Name").gameObject.SetActive(true);
@@ -524,10 +524,11 @@ public class Lobby_UISystem : MonoBehaviour {
         AvatarParent.transform.Find("Hand_2").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Hand.GraphicKey);
         AvatarParent.transform.Find("Leg").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Shoes.GraphicKey);
         AvatarParent.transform.Find("Leg_2").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Shoes.GraphicKey);
-        // Unlike the stat lines above, Weapon and Shield are read here with no null check, so this
-        // line needs both objects to be present even when nothing is equipped.
-        AvatarParent.transform.Find("Weapon").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Weapon.GraphicKey);
-        AvatarParent.transform.Find("Shield").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Shield.GraphicKey);
+        // Weapon and Shield may be null, as in the stat lines above.
+        if (gameObject.GetComponent<UserManager>().P_info.Weapon != null)
+            AvatarParent.transform.Find("Weapon").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Weapon.GraphicKey);
+        if (gameObject.GetComponent<UserManager>().P_info.Shield != null)
+            AvatarParent.transform.Find("Shield").gameObject.GetComponent<Image>().sprite = GameObject.Find("Loader").GetComponent<ImageLoader>().GetSprite(gameObject.GetComponent<UserManager>().P_info.Shield.GraphicKey);
     }
 
     /// <summary>

@@ -113,9 +113,8 @@ public class Lobby_UpgradeSystem : MonoBehaviour
         {
             if (gameObject.GetComponent<UserManager>().P_info.Gem >= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Weapon.UpgradeNum).NeededGemNum)
             {
-                // The upper bound is 1.001 rather than 1, so the roll can land slightly above 1
-                // and a Posibility of exactly 1 can still fail.
-                float dice = UnityEngine.Random.Range(0, 1.001f);
+                // The roll spans 0 to 1, so a Posibility of 1 succeeds.
+                float dice = UnityEngine.Random.Range(0, 1f);
                 // The gems are taken before the roll, so a failed upgrade still costs the full
                 // price.
                 gameObject.GetComponent<UserManager>().P_info.Gem -= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Weapon.UpgradeNum).NeededGemNum;
@@ -144,7 +143,7 @@ public class Lobby_UpgradeSystem : MonoBehaviour
         {
             if (gameObject.GetComponent<UserManager>().P_info.Gem >= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).NeededGemNum)
             {
-                float dice = UnityEngine.Random.Range(0, 1.001f);
+                float dice = UnityEngine.Random.Range(0, 1f);
                 gameObject.GetComponent<UserManager>().P_info.Gem -= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).NeededGemNum;
                 if (dice < GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).Posibility)
                 {

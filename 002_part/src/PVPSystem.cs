@@ -27,19 +27,24 @@ public class PVPSystem : MonoBehaviour
     }
     public void End(bool IsVitory)
     {
-        if (IsVitory)
+        // Scores move only between two players' records read from the server; the mirror enemy
+        // has none.
+        if (HeroParseData.IsDataAvailable && EnemyParseData.IsDataAvailable)
         {
-            HeroParseData["PVPScore"] = HeroParseData.Get<int>("PVPScore") + 1;
-            EnemyParseData["PVPScore"] = EnemyParseData.Get<int>("PVPScore") - 1;
+            if (IsVitory)
+            {
+                HeroParseData["PVPScore"] = HeroParseData.Get<int>("PVPScore") + 1;
+                EnemyParseData["PVPScore"] = EnemyParseData.Get<int>("PVPScore") - 1;
+            }
+            else
+            {
+                HeroParseData["PVPScore"] = HeroParseData.Get<int>("PVPScore") - 1;
+                EnemyParseData["PVPScore"] = EnemyParseData.Get<int>("PVPScore") + 1;
+                Debug.Log("패배");
+            }
+            EnemyParseData.SaveAsync();
+            HeroParseData.SaveAsync();
         }
-        else
-        {
-            HeroParseData["PVPScore"] = HeroParseData.Get<int>("PVPScore") - 1;
-            EnemyParseData["PVPScore"] = EnemyParseData.Get<int>("PVPScore") + 1;
-            Debug.Log("패배");
-        }
-        EnemyParseData.SaveAsync();
-        HeroParseData.SaveAsync();
         gameObject.GetComponent<UserManager>().Save_Data();
         SceneManager.LoadScene("LobbyFenrizo");
         GameObject.Find("ParseInitializeBehaviour").GetComponent<ParseInitializer>().EnemyData = null;
@@ -148,7 +153,7 @@ public class PVPSystem : MonoBehaviour
     private MonsterUnit EnemySetting(CharacterStat statTemp)
     {
         MonsterUnit Unit = new MonsterUnit();
-        Unit.Name = gameObject.GetComponent<UserManager>().P_info.Name;
+        Unit.Name = GameObject.Find("ParseInitializeBehaviour").GetComponent<ParseInitializer>().EnemyData.Name;
         Unit.MaxHp = statTemp.GetMaxHp() * 3;
         Unit.NowHp = statTemp.GetMaxHp() * 3;
 

@@ -35,7 +35,7 @@ public class ParseConnecter : MonoBehaviour {
         BattleData["Lv"] = this.gameObject.GetComponent<UserManager>().P_info.Lv;
         BattleData.SaveAsync().ContinueWith(t =>
         {
-            if (t.IsCompleted)
+            if (!t.IsFaulted && !t.IsCanceled)
             {
                 Debug.Log("성공");
             }
@@ -93,15 +93,16 @@ public class ParseConnecter : MonoBehaviour {
         List<ParseObject> Results = new List<ParseObject>();
         BattleData.FindAsync().ContinueWith(t =>
         {
-            if (t.IsCompleted)
+            // A failed query leaves Results empty, and no enemy is set below.
+            if (!t.IsFaulted && !t.IsCanceled)
             {
                 System.Collections.Generic.IEnumerable<ParseObject> TempResults = t.Result;
                 foreach (var result in TempResults)
                 {
                     Results.Add(result);
                 }
-                isLoadded = true;
             }
+            isLoadded = true;
         });
         while (!isLoadded)
         {

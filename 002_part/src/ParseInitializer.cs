@@ -355,9 +355,9 @@ public class ParseInitializer : MonoBehaviour
                 {
                     Debug.Log("pvp faluted...");
 
-                    IsLoading = true;
-
                     NowStatus = "NoOneFound";
+
+                    IsLoading = true;
 
                 }
                 else if (t.IsCompleted)
@@ -371,10 +371,11 @@ public class ParseInitializer : MonoBehaviour
                     }
 
 
+                    // No one within the level range is the same as no one found.
+                    NowStatus = parseListTemp.Count > 0 ? "TenFound" : "NoOneFound";
+
+
                     IsLoading = true;
-
-
-                    NowStatus = "TenFound";
 
                 }
             });
@@ -386,7 +387,8 @@ public class ParseInitializer : MonoBehaviour
 
         if (NowStatus == "NoOneFound")
         {
-            EnemyData = GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info;
+            // A copy of the player, so naming the mirror leaves the player's own name alone.
+            EnemyData = JsonUtility.FromJson<LocalData>(JsonUtility.ToJson(GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info));
             EnemyData.Name = "거울의 적";
 
 
@@ -537,7 +539,7 @@ public class ParseInitializer : MonoBehaviour
                 .FirstAsync()
                 .ContinueWith(t =>
                 {
-                    if (t.IsCompleted)
+                    if (!t.IsFaulted && !t.IsCanceled)
                     {
                     //값 리턴
                     parseData = t.Result;
@@ -556,6 +558,10 @@ public class ParseInitializer : MonoBehaviour
 
 
             IsLoading = false;
+
+            // Without the player's own record there is no rank to show.
+            if (!parseData.IsDataAvailable)
+                yield break;
 
 
         int Num = 0;
@@ -649,7 +655,7 @@ public class ParseInitializer : MonoBehaviour
             .FirstAsync()
             .ContinueWith(t =>
             {
-                if (t.IsCompleted)
+                if (!t.IsFaulted && !t.IsCanceled)
                 {
                     //값 리턴
                     parseData = t.Result;
@@ -671,6 +677,10 @@ public class ParseInitializer : MonoBehaviour
         }
 
         IsLoading = false;
+
+        // Without the player's own record there is no rank to show.
+        if (!parseData.IsDataAvailable)
+            yield break;
 
         int Num = 0;
         Task MyRankingNum = ParseObject.GetQuery("LRHeroUserBattleData").WhereGreaterThan("Lv", parseData.Get<int>("Lv"))
@@ -716,7 +726,7 @@ public class ParseInitializer : MonoBehaviour
             .FirstAsync()
             .ContinueWith(t =>
             {
-                if (t.IsCompleted)
+                if (!t.IsFaulted && !t.IsCanceled)
                 {
                     parseTemp = t.Result;
                     IsLoading = true;
@@ -884,7 +894,11 @@ public class ParseInitializer : MonoBehaviour
         }
 
 
-        GameObject.Find("System").GetComponent<UserManager>().P_info = JsonUtility.FromJson<LocalData>(parseTemp.Get<string>("Cloud"));
+        // A device with no cloud record has nothing to load and keeps its player.
+        if (!IsNewUser)
+        {
+            GameObject.Find("System").GetComponent<UserManager>().P_info = JsonUtility.FromJson<LocalData>(parseTemp.Get<string>("Cloud"));
+        }
     }
     #endregion
 }

@@ -8,7 +8,7 @@ public class ParseRankinConnect : MonoBehaviour
     public void GetHighestRank()
     {
         ParseQuery<ParseObject> query = ParseObject.GetQuery("LRHeroRank")
-          .OrderBy("BattlePoint")
+          .OrderByDescending("BattlePoint")
           .ThenByDescending("Name")
           .Limit(7);
         
@@ -32,18 +32,21 @@ public class ParseRankinConnect : MonoBehaviour
                 .WhereEqualTo("DeviceID",SystemInfo.deviceUniqueIdentifier);
         ParseObject parseobj = new ParseObject(string.Empty);
         query.FirstAsync().ContinueWith(t => {
-            parseobj = t.Result;
+            // A device with no rank record yet faults here and gets a new record below.
+            if (!t.IsFaulted && !t.IsCanceled)
+                parseobj = t.Result;
             IsLoading = true;
         });
         while(!IsLoading){
             yield return new WaitForSeconds(0.1f);
         }
        
-        if(string.IsNullOrEmpty(parseobj.Get<string>("DeviceID"))){
+        if(!parseobj.ContainsKey("DeviceID") || string.IsNullOrEmpty(parseobj.Get<string>("DeviceID"))){
            ParseObject obj = new ParseObject("LRHeroRank");
         obj["BattlePoint"] = gameObject.GetComponent<UserManager>().P_info.BattlePoint;
         obj["Name"] = gameObject.GetComponent<UserManager>().P_info.Name;
-        obj["DeviceID"] = gameObject.GetComponent<UserManager>().P_info.DeviceID;
+        obj["DeviceID"] = SystemInfo.deviceUniqueIdentifier;
+        obj.SaveAsync();
         } else{
         parseobj["BattlePoint"] = gameObject.GetComponent<UserManager>().P_info.BattlePoint;
         parseobj.SaveAsync();

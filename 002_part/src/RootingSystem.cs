@@ -14,7 +14,7 @@ public class RootingSystem : MonoBehaviour
     }
     private void GiveItem(Rooting rootData)
     {
-        float RandomTemp = Random.Range(0.0f, 1.001f);
+        float RandomTemp = Random.Range(0.0f, 1f);
         if(RandomTemp <= rootData.Possibility)
         {
             gameObject.GetComponent<UserManager>().GiveItemToHero(rootData.ItemKey); //아이템 지급

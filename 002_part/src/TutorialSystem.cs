@@ -143,6 +143,8 @@ public class TutorialSystem : MonoBehaviour
             if (DaehwaNum == 6)
             {
                 StartCoroutine(DUILater(1.5f));
+                // Further taps start no second advance.
+                IsAttackTiming = false;
             }
         }
     }
