@@ -31,7 +31,7 @@ namespace Tests
             }
 
             IEnumerable<System.Reflection.Assembly> kept = AssemblyLister.Lister.AllAssemblies;
-            Assert.Equal(kept.Count(), kept.Count());
+            Assert.Equal(kept.First(), kept.First());
         }
 
         [Fact]
