@@ -118,7 +118,7 @@ public class Lobby_UpgradeSystem : MonoBehaviour
                 // The gems are taken before the roll, so a failed upgrade still costs the full
                 // price.
                 gameObject.GetComponent<UserManager>().P_info.Gem -= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Weapon.UpgradeNum).NeededGemNum;
-                if (dice < GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Weapon.UpgradeNum).Posibility)
+                if (dice <= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Weapon.UpgradeNum).Posibility)
                 {
                     gameObject.GetComponent<NotifySystem>().ShowMessage("강화에 성공하였습니다.");
                     // The bonus comes from the table row for the level before the upgrade, because
@@ -145,7 +145,7 @@ public class Lobby_UpgradeSystem : MonoBehaviour
             {
                 float dice = UnityEngine.Random.Range(0, 1f);
                 gameObject.GetComponent<UserManager>().P_info.Gem -= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).NeededGemNum;
-                if (dice < GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).Posibility)
+                if (dice <= GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).Posibility)
                 {
                     gameObject.GetComponent<NotifySystem>().ShowMessage("강화에 성공하였습니다.");
                     gameObject.GetComponent<UserManager>().P_info.Shield.Upgrade(GameObject.Find("Loader").GetComponent<DataLoader>().GetUpgradData(gameObject.GetComponent<UserManager>().P_info.Shield.UpgradeNum).Bonus);

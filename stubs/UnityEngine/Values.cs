@@ -165,7 +165,7 @@ namespace UnityEngine
         /// <summary>Both ends included, as in Unity.</summary>
         public static float Range(float min, float max)
         {
-            return min + (float)random.NextDouble() * (max - min);
+            return min + (float)(random.Next(0, int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min);
         }
 
         /// <summary>The upper end excluded, as in Unity; an empty range gives min.</summary>
