@@ -133,7 +133,7 @@ public class BattleSystem : MonoBehaviour
         {
             for (int i = 0; i < gap; i++)
             {
-                var temp = Instantiate(SlotPrefab, RootShowParent.transform);
+                Instantiate(SlotPrefab, RootShowParent.transform);
             }
         }
         else
@@ -249,7 +249,7 @@ public class BattleSystem : MonoBehaviour
         {
             for (int i = 0; i < gap; i++)
             {
-                var temp = Instantiate(SlotPrefab_1, RootShowParent_1.transform);
+                Instantiate(SlotPrefab_1, RootShowParent_1.transform);
             }
         }
         else

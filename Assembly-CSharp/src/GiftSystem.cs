@@ -52,7 +52,7 @@ public class GiftSystem : MonoBehaviour
         {
             for (int i = 0; i < dCount; i++)
             {
-                GameObject GiftSlots = Instantiate(GiftSlotPrefab, SlotParent.transform);
+                Instantiate(GiftSlotPrefab, SlotParent.transform);
             }
         }
         else

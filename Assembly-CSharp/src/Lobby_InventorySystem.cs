@@ -43,7 +43,7 @@ public class Lobby_InventorySystem : MonoBehaviour {
             //만든다.
 
             for (int i = 0; i < delta; i++) {
-                GameObject slot = GameObject.Instantiate(SlotPrefab, SlotParent.transform);
+                GameObject.Instantiate(SlotPrefab, SlotParent.transform);
             }
 
         }
@@ -97,7 +97,7 @@ public class Lobby_InventorySystem : MonoBehaviour {
             //만든다.
 
             for (int i = 0; i < delta; i++) {
-                GameObject slot = GameObject.Instantiate(SlotPrefab, SlotParent.transform);
+                GameObject.Instantiate(SlotPrefab, SlotParent.transform);
             }
 
         }

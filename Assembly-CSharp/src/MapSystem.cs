@@ -143,7 +143,7 @@ public class MapSystem : MonoBehaviour
         {
             for (int i = 0; i < throw_count; i++)
             {
-                GameObject tempSlot = Instantiate(SlotPrefab, RootShowParent.transform);
+                Instantiate(SlotPrefab, RootShowParent.transform);
             }
         }
         else

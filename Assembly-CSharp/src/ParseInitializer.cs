@@ -864,7 +864,6 @@ public class ParseInitializer : MonoBehaviour
     {
         ParseObject parseTemp = new ParseObject("LRHeroCloud");
         bool IsLoading = false;
-        bool SaveFault = false;
         bool IsNewUser = false;
 
         Task myData = ParseObject.GetQuery("LRHeroCloud").WhereEqualTo("DeviceID", SystemInfo.deviceUniqueIdentifier)
