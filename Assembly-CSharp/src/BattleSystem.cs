@@ -275,11 +275,11 @@ public class BattleSystem : MonoBehaviour
         // Integer division runs first, so the penalty is 10% rounded down to a multiple of ten of
         // the whole-hundreds part. With 1,234 gold, 1234 / 100 = 12, times 10 = 120 is taken,
         // leaving 1,114. Anything under 100 gold costs nothing.
-        UInt64 temgGold = gameObject.GetComponent<UserManager>().P_info.Money / 100 * 10;
-        gameObject.GetComponent<UserManager>().P_info.Money -= temgGold;
+        UInt64 lostGold = gameObject.GetComponent<UserManager>().P_info.Money / 100 * 10;
+        gameObject.GetComponent<UserManager>().P_info.Money -= lostGold;
 
         GemTxt_1.text = "" + GetGem;
-        GoldTxt_1.text = "" + temgGold;
+        GoldTxt_1.text = "" + lostGold;
         ExpTxt_1.text = "Exp : " + GetExp;
     }
 

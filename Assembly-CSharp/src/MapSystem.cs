@@ -122,19 +122,19 @@ public class MapSystem : MonoBehaviour
     void ShowItemList(string stageKey)
     {
         string monsterKey = GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_10;
-        List<Rooting> strl = GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(monsterKey);
+        List<Rooting> rootingList = GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(monsterKey);
         // The loot of Monster_9 down to Monster_1 is added after Monster_10's.
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_9));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_8));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_7));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_6));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_5));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_4));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_3));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_2));
-        strl.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_1));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_9));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_8));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_7));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_6));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_5));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_4));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_3));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_2));
+        rootingList.AddRange(GameObject.Find("Loader").GetComponent<DataLoader>().GetRootingData(GameObject.Find("Loader").GetComponent<DataLoader>().GetStageData(stageKey).Monster_1));
 
-        int rootingDataCount = strl.Count;
+        int rootingDataCount = rootingList.Count;
         int lastCount = RootShowParent.transform.childCount;
         // Adds or destroys slot children so their number matches the loot count. Destroy only
         // takes effect at the end of the frame.
@@ -164,7 +164,7 @@ public class MapSystem : MonoBehaviour
 
         for (int i = 0; i < Slots.Count; i++)
         {
-            ApplySlotWithRoot(Slots[i], strl[i]);
+            ApplySlotWithRoot(Slots[i], rootingList[i]);
         }
     }
 

@@ -108,13 +108,13 @@ public class ParseConnecter : MonoBehaviour {
         {
             yield return new WaitForSeconds(0.1f);
         }
-        int randomNuber = UnityEngine.Random.Range(0, Results.Count);
+        int randomNumber = UnityEngine.Random.Range(0, Results.Count);
         Debug.Log("DD" + Results.Count);
         if (Results.Count == 0)
         {
             yield break;
         }
-        ParseObject Data = Results[randomNuber];
+        ParseObject Data = Results[randomNumber];
         EnemyData.Lv = Data.Get<int>("Lv");
         EnemyData.Name = Data.Get<string>("Name");
         EnemyDeviceID = Data.Get<string>("DeviceID");

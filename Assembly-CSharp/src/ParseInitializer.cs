@@ -165,7 +165,7 @@ public class ParseInitializer : MonoBehaviour
         {
 			Debug.Log(" 독특한 닉네임a ");
             //자신이 같은 디바이스 쓴적이 있는지 확인해야함.
-            string UserNAmeTempt = string.Empty;
+            string UserNameTemp = string.Empty;
 
 
             Task SameDeviceData = ParseObject.GetQuery("LRHeroUserBattleData").WhereEqualTo("DeviceID", SystemInfo.deviceUniqueIdentifier)
@@ -182,7 +182,7 @@ public class ParseInitializer : MonoBehaviour
                 {
                     ParseObject obj = t.Result;
                     NowStatus = "AlreadyHaveOne";
-                    UserNAmeTempt = t.Result.Get<string>("Name");
+                    UserNameTemp = t.Result.Get<string>("Name");
                     IsLoading = true;
 					Debug.Log(" 같은 기기를 찾았습니다. ");
 
@@ -258,7 +258,7 @@ public class ParseInitializer : MonoBehaviour
 			}
             else
             {
-                GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info.Name = UserNAmeTempt;
+                GameObject.Find("System").gameObject.GetComponent<UserManager>().P_info.Name = UserNameTemp;
                 GameObject.Find("System").gameObject.GetComponent<UserManager>().Save_Data();
 
 

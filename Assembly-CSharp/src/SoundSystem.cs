@@ -23,9 +23,9 @@ public class SoundSystem : MonoBehaviour
         {
             var Audios = gameObject.GetComponents<AudioSource>();
             
-            foreach (var VARIABLE in Audios)
+            foreach (var audio in Audios)
             {
-                VARIABLE.mute = true;
+                audio.mute = true;
             }
             
         }
@@ -33,9 +33,9 @@ public class SoundSystem : MonoBehaviour
         {
             var Audios = gameObject.GetComponents<AudioSource>();
             
-            foreach (var VARIABLE in Audios)
+            foreach (var audio in Audios)
             {
-                VARIABLE.mute = false;
+                audio.mute = false;
             }
         }
     }

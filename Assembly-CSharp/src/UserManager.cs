@@ -106,9 +106,9 @@ public class UserManager : MonoBehaviour
     public bool IsContainItem(string itemKey)
     {
         
-        foreach (var VARIABLE in P_info.Inventory)
+        foreach (var item in P_info.Inventory)
         {
-            if (VARIABLE.Key == itemKey)
+            if (item.Key == itemKey)
             {
                 return true;
             }
@@ -119,11 +119,11 @@ public class UserManager : MonoBehaviour
 
     public Item FindContainItem(string itemKey)
     {
-        foreach (var VARIABLE in P_info.Inventory)
+        foreach (var item in P_info.Inventory)
         {
-            if (VARIABLE.Key == itemKey)
+            if (item.Key == itemKey)
             {
-                return VARIABLE;
+                return item;
             }
         }
         
